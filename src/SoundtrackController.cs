@@ -1,0 +1,62 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SoundtrackController: MonoBehaviour
+{
+    [SerializeField] private AudioClip[] soundtracks;
+    private AudioSource audioSource;
+    private float soundtrackProcess;
+
+    private void Awake()
+    {
+        audioSource = GetComponent<AudioSource>();
+    }
+
+    private void Update()
+    {
+        if (audioSource.isPlaying)
+        {
+            soundtrackProcess = audioSource.time / audioSource.clip.length;
+        }
+    }
+
+    public void PlaySoundtrack(int index, float transitionDuration = 0.2f)
+    {
+        StartCoroutine(ChangeTracks(index, transitionDuration));
+    }
+
+    private IEnumerator ChangeTracks(int index, float transitionDuration)
+    {
+        if (audioSource.isPlaying)
+        {
+            StartCoroutine(FadeVolume(0, transitionDuration / 2));
+            yield return new WaitForSeconds(transitionDuration / 2);
+        }
+
+        audioSource.clip = soundtracks[index];
+        // Resumes at the same fraction of the new clip: 30 s into a 120 s clip (0.25) starts 45 s
+        // into a 180 s clip.
+        audioSource.time = audioSource.clip.length * soundtrackProcess;
+        audioSource.Play();
+
+        // Fades in only after a fade-out reached zero; a first play starts at the current volume.
+        if (audioSource.volume == 0)
+        {
+            StartCoroutine(FadeVolume(1, transitionDuration / 2));
+        }
+    }
+
+    private IEnumerator FadeVolume(float to, float duration)
+    {
+        float delta = 0;
+        float from = audioSource.volume;
+        while (delta < duration)
+        {
+            delta += Time.deltaTime;
+            // Lerp clamps, so the last step lands exactly on the target.
+            audioSource.volume = Mathf.Lerp(from, to, delta / duration);
+            yield return new WaitForEndOfFrame();
+        }
+    }
+}
