@@ -91,7 +91,8 @@ public class PlayerDamage : MonoBehaviour
         {
             rend.enabled = false;
             yield return new WaitForSeconds(notRendTime);
-            rend.enabled = true;
+            // A window still blinking when the player dies must not show it again.
+            rend.enabled = Health > 0;
             yield return new WaitForSeconds(yesRendTime);
         }
         rend.enabled = true;
