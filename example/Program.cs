@@ -1,27 +1,28 @@
 // The host's part: builds the scene in code, runs typed lines of input on the stand-in engine and
 // prints what the game shows after each.
+using System;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
 string line;
+CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 Scene.Build();
-while ((line = System.Console.ReadLine()) != null)
+while ((line = Console.ReadLine()) != null)
 {
-    var words = line.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
-    if (words.Length == 0 || !float.TryParse(words[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds)
-        || seconds < 0 || words.Skip(1).Any(w => !Scene.Words.Contains(w)))
+    var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+    if (words.Length == 0 || !float.TryParse(words[0], out var seconds) || seconds < 0 || words.Skip(1).Except(Scene.Words).Any())
     {
-        System.Console.Error.WriteLine($"can't read: {line}");
+        Console.Error.WriteLine($"can't read: {line}");
         continue;
     }
     Scene.Run(seconds, words.Skip(1).ToArray());
-    System.Console.WriteLine(Scene.Show());
+    Console.WriteLine(Scene.Show());
 }
 
 public static class Scene
 {
-    public static readonly string[] Words = { "left", "right", "up", "down", "space", "fire", "slow", "fast", "hazard" };
+    public static readonly string[] Words = { "left", "right", "up", "down", "hazard", "space", "fire", "slow", "fast" };
     static readonly string[] buttons = { "Space", "Fire1", "Speed Down", "Speed Up" };
     static readonly string[] particles = { "VfxHitSparks", "BigExplosionEffect", "FlamesParticleEffect" };
     public static PlayerDamage Player;
@@ -32,9 +33,9 @@ public static class Scene
 
     static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false);
 
-    static T Add<T>(string name, params object[] fields) where T : Component, new()
+    static T Add<T>(GameObject target, params object[] fields) where T : Component, new()
     {
-        var c = new GameObject(name).AddComponent<T>();
+        var c = target.AddComponent<T>();
         Engine.Set(c, fields);
         return c;
     }
@@ -44,41 +45,39 @@ public static class Scene
     {
         Engine.Clear();
         touching = false;
-        var manager = Add<GameManager>("GameManager").gameObject;
-        Engine.Set(manager.AddComponent<ParticleManager>(), "particleEffects", particles.Select(n => new GameObject(n, true)).ToArray());
-        Engine.Set(manager.AddComponent<AudioManager>(), "soundEffects", new[] { "Player Hit Asteroid 3", "Player Death Stereo 1", "Player Evade 1", "Player Evade 3" }.Select(n =>
+        var manager = Add<GameManager>(new GameObject("GameManager")).gameObject;
+        Add<ParticleManager>(manager, "particleEffects", particles.Select(n => new GameObject(n, true)).ToArray());
+        Add<AudioManager>(manager, "soundEffects", new[] { "Player Hit Asteroid 3", "Player Death Stereo 1", "Player Evade 1", "Player Evade 3" }.Select(n =>
         {
             var prefab = new GameObject(n, true);
             prefab.AddComponent<AudioSource>();
-            var effect = prefab.AddComponent<SoundEffect>();
-            Engine.Set(effect, "normalClip", Clip(n + " normal", 0.5f), "slowClip", Clip(n + " slow", 1f), "fastClip", Clip(n + " fast", 0.25f));
-            return effect;
+            return Add<SoundEffect>(prefab, "normalClip", Clip(n + " normal", 0.5f), "slowClip", Clip(n + " slow", 1f), "fastClip", Clip(n + " fast", 0.25f));
         }).ToArray());
-        Engine.Set(manager.AddComponent<SpeedController>(), "slowSpeed", 0.5f, "fastSpeed", 2f, "transitionDuration", 1f);
+        Add<SpeedController>(manager, "slowSpeed", 0.5f, "fastSpeed", 2f, "transitionDuration", 1f);
         GameOver = new GameObject("Game Over");
         GameOver.SetActive(false);
-        Engine.Set(manager.AddComponent<GameController>(), "gameOver", GameOver);
+        Add<GameController>(manager, "gameOver", GameOver);
 
-        Soundtrack = Add<AudioSource>("Soundtrack", "clip", Clip("Track normal", 120f));
+        Soundtrack = Add<AudioSource>(new GameObject("Soundtrack"), "clip", Clip("Track normal", 120f));
         Soundtrack.Play();
-        Engine.Set(Soundtrack.gameObject.AddComponent<SoundtrackController>(), "soundtracks",
-            new[] { Soundtrack.clip, Clip("Track slow", 180f), Clip("Track fast", 90f) });
+        Add<SoundtrackController>(Soundtrack.gameObject, "soundtracks", new[] { Soundtrack.clip, Clip("Track slow", 180f), Clip("Track fast", 90f) });
 
-        Player = Add<PlayerDamage>("Player", "Health", 3, "invulTime", 1f, "notRendTime", 0.1f, "yesRendTime", 0.1f, "destructionWaitTime", 1f);
-        Player.gameObject.AddComponent<SpriteRenderer>().sprite = new Sprite { name = "normal" };
-        Player.gameObject.AddComponent<Rigidbody2D>();
-        Engine.Set(Player.gameObject.AddComponent<PlayerMovement>(), "Speed", 5f, "DashSpeed", 15f, "dashDuration", 0.2f,
+        var player = new GameObject("Player");
+        player.AddComponent<SpriteRenderer>().sprite = new Sprite { name = "normal" };
+        player.AddComponent<Rigidbody2D>();
+        Add<PlayerMovement>(player, "Speed", 5f, "DashSpeed", 15f, "dashDuration", 0.2f,
             "leftSprite", new Sprite { name = "left" }, "rightSprite", new Sprite { name = "right" });
+        Player = Add<PlayerDamage>(player, "Health", 3, "invulTime", 1f, "notRendTime", 0.1f, "yesRendTime", 0.1f, "destructionWaitTime", 1f);
 
         var anchor = new GameObject("Tentacle Anchor");
         anchor.transform.position = new Vector3(3f, 3f);
-        Tentacle = Add<Tentacle>("Tentacle", "RotateSpeed", 90f, "Radius", 2f);
+        Tentacle = Add<Tentacle>(new GameObject("Tentacle"), "RotateSpeed", 90f, "Radius", 2f);
         Tentacle.transform.parent = anchor.transform;
 
-        Add<ChunkManager>("Chunks");
-        Add<BackgroundScroller>("Background");
-        Hazard = Add<Collider2D>("Asteroid").gameObject;
-        Hazard.tag = "Hazard";
+        Add<ChunkManager>(new GameObject("Chunks"));
+        Add<BackgroundScroller>(new GameObject("Background"));
+        Hazard = new GameObject("Asteroid") { tag = "Hazard" };
+        Hazard.AddComponent<Collider2D>();
         Engine.Frame(0f);
     }
 
@@ -93,8 +92,8 @@ public static class Scene
         Input.Axes["Horizontal"] = Axis(held, "right", "left");
         Input.Axes["Vertical"] = Axis(held, "up", "down");
         Input.Held.Clear();
-        Input.Held.UnionWith(Enumerable.Range(4, 4).Where(i => held.Contains(Words[i])).Select(i => buttons[i - 4]));
-        for (int frame = 0; frame < (int)System.Math.Round(seconds * 60); frame++)
+        Input.Held.UnionWith(buttons.Where((b, i) => held.Contains(Words[i + 5])));
+        for (int frame = 0; frame < Math.Round(seconds * 60); frame++)
         {
             Engine.Frame(1f / 60f);
         }
@@ -108,13 +107,11 @@ public static class Scene
     {
         var speed = GameManager.instance.SpeedController;
         var sprite = Player.GetComponent<SpriteRenderer>();
-        return string.Format(CultureInfo.InvariantCulture,
-            "{0:0.00}s player {1} v {2} {3} | health {4} invulnerable {5} shown {6} | speed {7:0.00} {8} | {9} {10:0.0}s volume {11:0.00} | tentacle {12} | sounds [{13}] | particles [{14}] | game over {15}",
-            Time.time, Xy(Player.transform.position), Xy(Player.GetComponent<Rigidbody2D>().velocity), sprite.sprite.name,
-            Player.Health, Player.invulnerable, sprite.enabled, speed.Speed, speed.GameSpeed,
-            Soundtrack.clip.name, Soundtrack.time, Soundtrack.volume, Xy(Tentacle.transform.position),
-            string.Join(", ", Engine.Components<SoundEffect>().Select(s => s.Audio.clip.name)),
-            string.Join(", ", Engine.objects.Where(o => particles.Any(o.name.StartsWith)).Select(o => o.name)),
-            GameOver.activeSelf);
+        return $"{Time.time:0.00}s player {Xy(Player.transform.position)} v {Xy(Player.GetComponent<Rigidbody2D>().velocity)} {sprite.sprite.name}"
+            + $" | health {Player.Health} invulnerable {Player.invulnerable} shown {sprite.enabled} | speed {speed.Speed:0.00} {speed.GameSpeed}"
+            + $" | {Soundtrack.clip.name} {Soundtrack.time:0.0}s volume {Soundtrack.volume:0.00} | tentacle {Xy(Tentacle.transform.position)}"
+            + $" | sounds [{string.Join(", ", Engine.Components<SoundEffect>().Select(s => s.Audio.clip.name))}]"
+            + $" | particles [{string.Join(", ", Engine.objects.Where(o => particles.Any(o.name.StartsWith)).Select(o => o.name))}]"
+            + $" | game over {GameOver.activeSelf}";
     }
 }

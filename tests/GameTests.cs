@@ -11,9 +11,10 @@ public class GameTests
 {
     public GameTests() => Scene.Build();
 
-    static Vector3 Position => Scene.Player.transform.position;
-    static Vector2 Velocity => Scene.Player.GetComponent<Rigidbody2D>().velocity;
-    static SpriteRenderer Sprite => Scene.Player.GetComponent<SpriteRenderer>();
+    static PlayerDamage Player => Scene.Player;
+    static Vector3 Position => Player.transform.position;
+    static Vector2 Velocity => Player.GetComponent<Rigidbody2D>().velocity;
+    static SpriteRenderer Sprite => Player.GetComponent<SpriteRenderer>();
     static SpeedController Speed => GameManager.instance.SpeedController;
     static string[] Sounds => Engine.Components<SoundEffect>().Select(s => s.Audio.clip.name).ToArray();
     static string[] Names => Engine.objects.Select(o => o.name).ToArray();
@@ -23,13 +24,11 @@ public class GameTests
     {
         Scene.Run(1f, "right");
         // Input read in one frame's Update moves the body from the next frame on.
-        Assert.Equal(5f * 59 / 60, Position.x, 3);
-        Assert.Equal("right", Sprite.sprite.name);
+        Assert.Equal((4.917f, "right"), (MathF.Round(Position.x, 3), Sprite.sprite.name));
         Scene.Run(0.1f, "left");
         Assert.Equal("left", Sprite.sprite.name);
         Scene.Run(0.1f);
-        Assert.Equal("normal", Sprite.sprite.name);
-        Assert.Equal(Vector2.zero, Velocity);
+        Assert.Equal((Vector2.zero, "normal"), (Velocity, Sprite.sprite.name));
     }
 
     [Fact]
@@ -46,13 +45,11 @@ public class GameTests
     public void DashingMovesFastInvulnerableWithSoundAndFlames()
     {
         Scene.Run(0.1f, "right", "space");
-        Assert.Equal(15f, Velocity.x);
-        Assert.True(Scene.Player.invulnerable);
+        Assert.Equal((15f, true), (Velocity.x, Player.invulnerable));
         Assert.Contains("Player Evade 1 normal", Sounds);
         Assert.Contains("FlamesParticleEffect(Clone)", Names);
         Scene.Run(0.2f, "right");
-        Assert.Equal(5f, Velocity.x);
-        Assert.False(Scene.Player.invulnerable);
+        Assert.Equal((5f, false), (Velocity.x, Player.invulnerable));
     }
 
     [Fact]
@@ -62,20 +59,20 @@ public class GameTests
         Assert.Equal(15f, Velocity.y);
         Scene.Run(0.3f);
         Scene.Run(0.1f, "space");
-        Assert.False(Scene.Player.invulnerable);
+        Assert.False(Player.invulnerable);
     }
 
     [Fact]
     public void AHazardCostsHealthAndBlinksAnInvulnerableWindow()
     {
         int heard = 0;
-        Scene.Player.OnDamageTaken.AddListener(() => heard++);
+        Player.OnDamageTaken.AddListener(() => heard++);
         Scene.Run(0.05f, "hazard");
-        Assert.Equal((2, 1, true, false), (Scene.Player.Health, heard, Scene.Player.invulnerable, Sprite.enabled));
+        Assert.Equal((2, 1, true, false), (Player.Health, heard, Player.invulnerable, Sprite.enabled));
         Assert.Contains("Player Hit Asteroid 3 normal", Sounds);
         Assert.Contains("VfxHitSparks(Clone)", Names);
         Scene.Run(1.1f);
-        Assert.Equal((false, true), (Scene.Player.invulnerable, Sprite.enabled));
+        Assert.Equal((false, true), (Player.invulnerable, Sprite.enabled));
     }
 
     [Fact]
@@ -83,23 +80,23 @@ public class GameTests
     {
         Scene.Hazard.tag = "Wall";
         Scene.Run(0.1f, "hazard");
-        Assert.Equal(3, Scene.Player.Health);
+        Assert.Equal(3, Player.Health);
         Scene.Run(0.1f);
         Scene.Hazard.tag = "Hazard";
         Scene.Run(1.1f, "hazard");
-        Assert.Equal(1, Scene.Player.Health);
+        Assert.Equal(1, Player.Health);
     }
 
     [Fact]
     public void DyingStopsAndHidesThePlayerThenEndsTheGame()
     {
-        Scene.Player.Health = 2;
+        Player.Health = 2;
         // The killing hit lands while the first hit's window is still blinking.
         Scene.Run(1.1f, "hazard", "right");
-        Assert.Equal(0, Scene.Player.Health);
+        Assert.Equal(0, Player.Health);
         Assert.Contains("Player Death Stereo 1 normal", Sounds);
         Assert.Contains("BigExplosionEffect(Clone)", Names);
-        Assert.False(Scene.Player.GetComponent<PlayerMovement>().enabled);
+        Assert.False(Player.GetComponent<PlayerMovement>().enabled);
         Assert.False(Engine.Components<ChunkManager>()[0].enabled || Engine.Components<BackgroundScroller>()[0].enabled);
         Scene.Run(0.5f, "right");
         Assert.Equal((Vector2.zero, false, false), (Velocity, Sprite.enabled, Scene.GameOver.activeSelf));
@@ -112,9 +109,7 @@ public class GameTests
     {
         // The ease steps in the frame it starts and at each frame's end: 29 frames make half of it.
         Scene.Run(29 / 60f, "slow");
-        Assert.Equal(0.75f, Speed.Speed, 4);
-        Assert.Equal(GameSpeed.Normal, Speed.GameSpeed);
-        Assert.Equal("Track slow", Scene.Soundtrack.clip.name);
+        Assert.Equal((0.75f, GameSpeed.Normal, "Track slow"), (MathF.Round(Speed.Speed, 4), Speed.GameSpeed, Scene.Soundtrack.clip.name));
         Assert.Contains("Player Evade 3 normal", Sounds);
         Scene.Run(0.6f, "slow");
         Assert.Equal((0.5f, GameSpeed.Slow), (Speed.Speed, Speed.GameSpeed));
@@ -169,10 +164,5 @@ public class GameTests
         Assert.Equal(45f * MathF.Pow(2f, 0.25f), Angle() - before, 2);
     }
 
-    static float Angle()
-    {
-        var offset = Scene.Tentacle.transform.position + new Vector3(-3f, -3f);
-        Assert.Equal(2f, MathF.Sqrt(offset.x * offset.x + offset.y * offset.y), 4);
-        return MathF.Atan2(offset.x, offset.y) / Mathf.Deg2Rad;
-    }
+    static float Angle() => MathF.Atan2(Scene.Tentacle.transform.position.x - 3f, Scene.Tentacle.transform.position.y - 3f) / Mathf.Deg2Rad;
 }

@@ -36,7 +36,7 @@ namespace UnityEngine
         public string tag = "Untagged";
         public readonly Transform transform;
         public bool activeSelf { get; private set; } = true;
-        internal readonly List<Component> components = new List<Component>();
+        internal readonly List<Component> components = new();
 
         // A prefab is kept out of the scene: it is neither updated nor found, only instantiated.
         public GameObject(string name = "GameObject", bool prefab = false)
@@ -104,11 +104,11 @@ namespace UnityEngine
     /// </summary>
     public static class Engine
     {
-        public static readonly List<GameObject> objects = new List<GameObject>();
-        internal static readonly List<MonoBehaviour> waking = new List<MonoBehaviour>();
-        internal static readonly List<(GameObject obj, float due)> destroys = new List<(GameObject, float)>();
+        public static readonly List<GameObject> objects = new();
+        internal static readonly List<MonoBehaviour> waking = new();
+        internal static readonly List<(GameObject obj, float due)> destroys = new();
         // A due time of NaN waits for the end of the frame.
-        static readonly List<(MonoBehaviour owner, IEnumerator routine, float due)> routines = new List<(MonoBehaviour, IEnumerator, float)>();
+        static readonly List<(MonoBehaviour owner, IEnumerator routine, float due)> routines = new();
 
         public static List<T> Components<T>() =>
             objects.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<T>().ToList();
@@ -166,8 +166,8 @@ namespace UnityEngine
             {
                 if (b.enabled) b.Call("Update");
             });
-            ResumeWhere(r => r.due <= Time.time);
-            ResumeWhere(r => float.IsNaN(r.due));
+            ResumeWhere(false);
+            ResumeWhere(true);
             foreach (var source in Components<AudioSource>().Where(s => s.isPlaying))
             {
                 source.time += deltaTime;
@@ -185,9 +185,9 @@ namespace UnityEngine
             }
         }
 
-        static void ResumeWhere(System.Func<(MonoBehaviour owner, IEnumerator routine, float due), bool> due)
+        static void ResumeWhere(bool endOfFrame)
         {
-            foreach (var r in routines.Where(due).ToList())
+            foreach (var r in routines.Where(r => endOfFrame ? float.IsNaN(r.due) : r.due <= Time.time).ToList())
             {
                 routines.Remove(r);
                 if (objects.Contains(r.owner.gameObject))

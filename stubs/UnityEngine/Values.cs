@@ -52,9 +52,9 @@ namespace UnityEngine
     /// </summary>
     public static class Input
     {
-        public static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
-        public static readonly HashSet<string> Held = new HashSet<string>();
-        static readonly HashSet<string> heldLastFrame = new HashSet<string>();
+        public static readonly Dictionary<string, float> Axes = new();
+        public static readonly HashSet<string> Held = new();
+        static readonly HashSet<string> heldLastFrame = new();
 
         public static float GetAxisRaw(string axisName) => Axes.GetValueOrDefault(axisName);
         public static float GetAxis(string axisName) => GetAxisRaw(axisName);
