@@ -154,18 +154,17 @@ namespace UnityEngine
                 b.started = true;
                 b.Call("Start");
             }
-            live.ForEach(b =>
+            // Checked at each call, as an earlier script may disable a later one.
+            void CallEnabled(string method) => live.ForEach(b =>
             {
-                if (b.enabled) b.Call("FixedUpdate");
+                if (b.enabled) b.Call(method);
             });
+            CallEnabled("FixedUpdate");
             foreach (var body in Components<Rigidbody2D>())
             {
                 body.transform.position += body.velocity * deltaTime;
             }
-            live.ForEach(b =>
-            {
-                if (b.enabled) b.Call("Update");
-            });
+            CallEnabled("Update");
             ResumeWhere(false);
             ResumeWhere(true);
             foreach (var source in Components<AudioSource>().Where(s => s.isPlaying))
