@@ -12,6 +12,7 @@ public class PlayerDamage : MonoBehaviour
     public int Health;
     public bool invulnerable;
     bool inHazard;// is the player touching hazards
+    int invulTimers; // running InvulTimers; the last to end clears invulnerable
     [SerializeField] private float invulTime;
     SpriteRenderer rend;
     [SerializeField] private float notRendTime; // time the sprite is off
@@ -75,7 +76,13 @@ public class PlayerDamage : MonoBehaviour
     // end invulnerability after the given time, and check to see if damaged
     private System.Collections.IEnumerator InvulTimer(float time)
     {
+        invulTimers++;
         yield return new WaitForSeconds(time);
+        // A shorter window ending inside a longer one, such as a dash's in a hit's, leaves it on.
+        if (--invulTimers > 0)
+        {
+            yield break;
+        }
         invulnerable = false;
         // A hazard already overlapping fires no new OnTriggerEnter2D, so the lingering contact is
         // damaged here.

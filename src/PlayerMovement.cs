@@ -91,7 +91,7 @@ public class PlayerMovement : MonoBehaviour
 
     private System.Collections.IEnumerator Dash()
     {
-        // Invulnerability lasts exactly as long as the dash.
+        // Invulnerability lasts at least as long as the dash.
         GetComponent<PlayerDamage>().StartInvul(dashDuration);
         GameManager.instance.AudioManager.PlaySoundEffect("Player Evade 1", true);
         FindObjectOfType<GameManager>().GetComponent<ParticleManager>().CreateParticle("FlamesParticleEffect", gameObject);

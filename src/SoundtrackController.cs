@@ -28,6 +28,7 @@ public class SoundtrackController: MonoBehaviour
 
     private IEnumerator ChangeTracks(int index, float transitionDuration)
     {
+        bool fadingOut = audioSource.isPlaying;
         if (audioSource.isPlaying)
         {
             StartCoroutine(FadeVolume(0, transitionDuration / 2));
@@ -40,8 +41,9 @@ public class SoundtrackController: MonoBehaviour
         audioSource.time = audioSource.clip.length * soundtrackProcess;
         audioSource.Play();
 
-        // Fades in only after a fade-out reached zero; a first play starts at the current volume.
-        if (audioSource.volume == 0)
+        // Fades in after a fade-out, even one whose last step is still to come; a first play starts
+        // at the current volume.
+        if (fadingOut)
         {
             StartCoroutine(FadeVolume(1, transitionDuration / 2));
         }

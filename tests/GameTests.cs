@@ -71,7 +71,10 @@ public class GameTests
         Assert.Equal((2, 1, true, false), (Player.Health, heard, Player.invulnerable, Sprite.enabled));
         Assert.Contains("Player Hit Asteroid 3 normal", Sounds);
         Assert.Contains("VfxHitSparks(Clone)", Names);
-        Scene.Run(1.1f);
+        // A dash ending inside the window leaves it on.
+        Scene.Run(0.3f, "right", "space");
+        Assert.True(Player.invulnerable);
+        Scene.Run(0.8f);
         Assert.Equal((false, true), (Player.invulnerable, Sprite.enabled));
     }
 
