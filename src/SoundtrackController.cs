@@ -29,7 +29,7 @@ public class SoundtrackController: MonoBehaviour
     private IEnumerator ChangeTracks(int index, float transitionDuration)
     {
         bool fadingOut = audioSource.isPlaying;
-        if (audioSource.isPlaying)
+        if (fadingOut)
         {
             StartCoroutine(FadeVolume(0, transitionDuration / 2));
             yield return new WaitForSeconds(transitionDuration / 2);
