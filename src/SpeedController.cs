@@ -1,7 +1,6 @@
 using System.Collections;
 
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Holds the game speed multiplier. Holding Speed Down or Up eases it to slow or fast, and

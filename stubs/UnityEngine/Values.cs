@@ -148,10 +148,3 @@ namespace UnityEngine.Events
         public void Invoke() => listeners?.Invoke();
     }
 }
-
-namespace UnityEngine.UI
-{
-    public class Text : Behaviour
-    {
-    }
-}
