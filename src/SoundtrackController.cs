@@ -5,7 +5,7 @@ public class SoundtrackController: MonoBehaviour
 {
     [SerializeField] private AudioClip[] soundtracks;
     private AudioSource audioSource;
-    private float soundtrackProcess;
+    private float soundtrackProgress;
 
     private void Awake()
     {
@@ -16,7 +16,7 @@ public class SoundtrackController: MonoBehaviour
     {
         if (audioSource.isPlaying)
         {
-            soundtrackProcess = audioSource.time / audioSource.clip.length;
+            soundtrackProgress = audioSource.time / audioSource.clip.length;
         }
     }
 
@@ -37,7 +37,7 @@ public class SoundtrackController: MonoBehaviour
         audioSource.clip = soundtracks[index];
         // Resumes at the same fraction of the new clip: 30 s into a 120 s clip (0.25) starts 45 s
         // into a 180 s clip.
-        audioSource.time = audioSource.clip.length * soundtrackProcess;
+        audioSource.time = audioSource.clip.length * soundtrackProgress;
         audioSource.Play();
 
         // Fades in after a fade-out, even one whose last step is still to come; a first play starts
@@ -50,13 +50,13 @@ public class SoundtrackController: MonoBehaviour
 
     private IEnumerator FadeVolume(float to, float duration)
     {
-        float delta = 0;
+        float elapsed = 0;
         float from = audioSource.volume;
-        while (delta < duration)
+        while (elapsed < duration)
         {
-            delta += Time.deltaTime;
+            elapsed += Time.deltaTime;
             // Lerp clamps, so the last step lands exactly on the target.
-            audioSource.volume = Mathf.Lerp(from, to, delta / duration);
+            audioSource.volume = Mathf.Lerp(from, to, elapsed / duration);
             yield return new WaitForEndOfFrame();
         }
     }

@@ -69,7 +69,7 @@ public class SpeedController : MonoBehaviour
     {
         inTransition = true;
 
-        float delta = 0;
+        float elapsed = 0;
         // Starting from the current value avoids a jump.
         float from = speed;
         float to = 1;
@@ -82,12 +82,12 @@ public class SpeedController : MonoBehaviour
             to = slowSpeed;
         }
 
-        while (delta < transitionDuration)
+        while (elapsed < transitionDuration)
         {
-            delta += Time.deltaTime;
+            elapsed += Time.deltaTime;
             // SmoothStep clamps t to 0..1, so overshooting the duration lands exactly on the
             // target. From 1 to 0.5, the halfway point gives 0.75.
-            speed = Mathf.SmoothStep(from, to, delta / transitionDuration);
+            speed = Mathf.SmoothStep(from, to, elapsed / transitionDuration);
             yield return new WaitForEndOfFrame();
         }
 
